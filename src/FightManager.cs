@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using MyCore;
 using MyCardCore;
-using UICardGame;
+using static UICardGame;
 
 /// <summary>
 /// Owns the fighter pool, per-side layouts and the match loop that steps the game message queue

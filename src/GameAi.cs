@@ -49,7 +49,7 @@ public class GameAi
         // m_ActInfo names the step that was running when the watchdog fired. The turn is then
         // ended so the fight can continue.
         CoreTool.LogWarning("逻辑超时"+m_ActInfo);
-        MsgPopOnlyText.Set("猪猪异常，请截图汇报作者"+Application.version + m_ActInfo);
+        MsgPopOnlyText.Set("猪猪异常，请截图汇报作者"+Application.version + m_ActInfo, Vector2.zero);
         m_TimeOverCoroutine=null;
         m_IsAct = false;
         QuickMsg.TriggerPlayerEvent(m_Player, E_PlayerAct.EndAct);

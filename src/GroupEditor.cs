@@ -6,10 +6,6 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using MyCardCore;
 using MyCore;
-using StatusPower = MyCardCore.E_PowerParticularID;
-using StateID = MyCardCore.E_PowerParticularID;
-using Controll = MyCardCore.E_IsControllCardList;
-using ChangeType = MyCardCore.E_CardListUiChange;
 
 /// <summary>
 /// Deck list screen: keeps one row per deck, reuses rows across refreshes, and tracks which deck is

@@ -2,7 +2,6 @@ using MyCore;
 using System;
 using System.Threading;
 using UnityEngine;
-using UnityEngine.Networking;
 
 public class UIMain : UiBase
 {

@@ -81,7 +81,7 @@ public class WorldFighterInfo : UguiExtend
     /// </summary>
     private void ExecuteFighterInfoShow(EventData data)
     {
-        if (data.m_FighterValueChange == E_FighterValue.None) return;
+        if (data.m_FighterValueChange == E_FighterValue.Null) return;
         UguiExtend ex;
         // Creates the panel on demand if the fighter exists; events for cards without a figure are
         // dropped.

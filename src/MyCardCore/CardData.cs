@@ -49,7 +49,7 @@ namespace MyCardCore
                         ListAllPower.Add(item);
                         // Powers with a target are the ones triggered by use; they are listed
                         // apart and shown in italics in the title.
-                        if (powData.target != E_Power.Null)
+                        if (powData.target != E_PowerTarget.Null)
                         {
                             ListUsePower.Add(item);
                             showName = "<i>" + item + "</i>";

@@ -31,7 +31,7 @@ namespace MyCardCore
                     CardDataModel.PowerData data = CardDataModel.Instance.GetPowerData(item);
                     // Only passive powers are gathered here; powers with a target run through
                     // UsePower instead.
-                    if (data.key == pow && data.target == E_Power.Null)
+                    if (data.key == pow && data.target == E_PowerTarget.Null)
                     {
                         m_ListPowerName.Add(data.name);
                     }

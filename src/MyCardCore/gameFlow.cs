@@ -53,10 +53,10 @@ namespace MyCardCore {
         }
         /// <summary> 判断战士状态添加事件。 </summary>
         public bool JudgeStatusAdd(E_FighterStatus type, E_Player player) {
-            // This one treats E_Player.None, not E_Player.Null, as the wildcard, and it also
-            // requires the actor to still hold the status when the event is judged.
+            // E_Player.Null is the wildcard, as in the other judges; it also requires the actor
+            // to still hold the status when the event is judged.
             if(m_GameEvent==E_GameEvent.TagAdd && m_Status==type)
-                if(m_Player==player || player==E_Player.None)
+                if(m_Player==player || player==E_Player.Null)
                     return Actor[0].TagHave(type);
             return false;
         }
