@@ -37,7 +37,7 @@ static class Program
             }
             catch (Exception e)
             {
-                Console.WriteLine("! " + line + ": " + e.Message);
+                Console.WriteLine("! " + line + ": " + e);
             }
         }
         if (Engine.QuitRequested) Console.WriteLine("(quit)");

@@ -296,8 +296,8 @@ namespace UnityEngine
             sb.Append(' ', depth * 2).Append(Plain(go.name));
             foreach (var c in go.m_Components)
             {
-                if (c is UI.Text t && t.text.Length > 0) sb.Append(" \"").Append(t.text.Replace("\n", "\\n")).Append('"');
-                if (c is TMPro.TextMeshProUGUI tm && tm.text.Length > 0) sb.Append(" \"").Append(tm.text.Replace("\n", "\\n")).Append('"');
+                if (c is UI.Text t && !string.IsNullOrEmpty(t.text)) sb.Append(" \"").Append(t.text.Replace("\n", "\\n")).Append('"');
+                if (c is TMPro.TextMeshProUGUI tm && !string.IsNullOrEmpty(tm.text)) sb.Append(" \"").Append(tm.text.Replace("\n", "\\n")).Append('"');
                 if (c is UI.Image i && i.enabled && i.sprite != null) sb.Append(" [").Append(i.sprite.name).Append(']');
                 if (c is UI.RawImage r && r.texture != null) sb.Append(" [").Append(r.texture.name).Append(']');
                 if (c is UI.Slider s) sb.Append(" <").Append(s.value.ToString("0.##")).Append('>');
