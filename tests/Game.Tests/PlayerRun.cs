@@ -29,8 +29,16 @@ static class PlayerRun
     /// <summary>The last screen printed.</summary>
     public static string Screen(string output)
     {
-        int start = output.LastIndexOf("--- screen ---", StringComparison.Ordinal);
-        int end = output.IndexOf("--- end ---", start, StringComparison.Ordinal);
-        return output.Substring(start, end - start);
+        var all = Screens(output);
+        return all[all.Length - 1];
+    }
+
+    /// <summary>Every screen printed, in order.</summary>
+    public static string[] Screens(string output)
+    {
+        var list = new List<string>();
+        foreach (var part in output.Split("--- screen ---")[1..])
+            list.Add(part.Substring(0, part.IndexOf("--- end ---", StringComparison.Ordinal)));
+        return list.ToArray();
     }
 }
