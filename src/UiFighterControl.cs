@@ -62,6 +62,8 @@ public class UiFighterControl : UiBase {
         GetChild(Data.BtnUnDefend).MyButton.OnClick.AddListener(ClickBtnUnDefend);
         GetChild(Data.Die).MyButton.OnClick.AddListener(ClickBtnDie);
         GetChild(Data.BtnUnlock).MyButton.OnClick.AddListener(ClickUnlock);
+        GetChild(Data.BtnLeft).MyButton.OnClick.AddListener(() => ClickMove(-1));
+        GetChild(Data.BtnRight).MyButton.OnClick.AddListener(() => ClickMove(1));
 
         // The popup starts at zero scale; the paused tween plays forward to open it and backward
         // to close it.
@@ -297,6 +299,18 @@ public class UiFighterControl : UiBase {
     private void ClickUnlock()
     {
         FighterAct(E_PlayerAct.Unlock);
+        CloseControl();
+    }
+
+    /// <summary>
+    /// One place left or right on its field; PowerFighterBase ignores a place off the field.
+    /// </summary>
+    private void ClickMove(int offset)
+    {
+        var data = new EventData { m_PlayerAct = E_PlayerAct.Move, m_Player = E_Player.My };
+        data.m_IntValue = m_Card.PlayerEntity.m_DicCard[E_CardPos.Field].IndexOf(m_Card) + offset;
+        data.Actor.Add(m_Card);
+        QuickMsg.TriggerPlayerEvent(data);
         CloseControl();
     }
 

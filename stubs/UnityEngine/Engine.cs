@@ -132,10 +132,13 @@ namespace UnityEngine
             Frame();
         }
 
-        /// <summary>Only objects active in hierarchy, under CanvasGroups that all block raycasts, take input.</summary>
+        /// <summary>
+        /// Only objects active in hierarchy, under CanvasGroups that all block raycasts (and not
+        /// shrunk to nothing), take input.
+        /// </summary>
         public static bool TakesInput(GameObject go)
         {
-            if (go == null || !go.activeInHierarchy) return false;
+            if (go == null || !go.activeInHierarchy || Alpha(go) < 0) return false;
             for (var t = go.transform; t != null; t = t.parent)
                 foreach (var g in t.gameObject.m_Components.OfType<CanvasGroup>())
                     if (!g.blocksRaycasts) return false;
@@ -268,16 +271,20 @@ namespace UnityEngine
 
         // ---- screen ----
 
+        /// <summary>Effective alpha; -1 where a zero scale on the way leaves nothing to see.</summary>
         static float Alpha(GameObject go)
         {
             float a = 1;
             for (var t = go.transform; t != null; t = t.parent)
+            {
+                if (t.localScale.x == 0 || t.localScale.y == 0) return -1;
                 foreach (var g in t.gameObject.m_Components.OfType<CanvasGroup>()) a *= g.alpha;
+            }
             return a;
         }
 
         /// <summary>
-        /// What shows: each object active in hierarchy with effective alpha above 0, with its texts,
+        /// What shows: each object active in hierarchy with effective alpha above 0 (and a scale), with its texts,
         /// sprite, slider value; then the music playing and the clipboard.
         /// </summary>
         public static string Screen()
