@@ -87,14 +87,6 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
 
-    public class UnityEvent
-    {
-        readonly List<UnityAction> m_Calls = new List<UnityAction>();
-        public void AddListener(UnityAction call) => m_Calls.Add(call);
-        public void RemoveAllListeners() => m_Calls.Clear();
-        public void Invoke() { foreach (var c in m_Calls.ToArray()) c(); }
-    }
-
     public class UnityEvent<T0>
     {
         readonly List<UnityAction<T0>> m_Calls = new List<UnityAction<T0>>();
