@@ -50,6 +50,7 @@ public class FightManager : UnitySingleton<FightManager>
         m_DicFighterLayout[E_Player.My].Init(GameDefine.MyFighterLayoutInfo);
         EventDispatcher.AddListener<EventData>(E_Message.GameEvent, FighterCall);
         EventDispatcher.AddListener<EventData>(E_Message.GameEvent, FighterDie);
+        EventDispatcher.AddListener<EventData>(E_Message.GameEvent, FighterMove);
         EventDispatcher.AddListener(E_Message.FightReset, FightReset);
         m_FighterPrefab = CoreTool.Load<GameObject>("UguiPrefab/World/Fighter");
         // Fires an initial reset so listeners registered above start in a clean state.
@@ -100,6 +101,19 @@ public class FightManager : UnitySingleton<FightManager>
             m_DicFighter.Remove(item);
             fighter.Die();
         }
+    }
+    /// <summary>
+    /// Target holds the field's new order, newest first; the row shows the newest last.
+    /// </summary>
+    private void FighterMove(EventData data)
+    {
+        if (data.m_GameEvent != E_GameEvent.FighterMove) { return; }
+        var list = new List<Fighter>();
+        foreach (var item in data.Target)
+        {
+            list.Insert(0, m_DicFighter[item]);
+        }
+        m_DicFighterLayout[data.m_Player].Move(list);
     }
     private void FighterCall(EventData data)
     {

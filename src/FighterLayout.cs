@@ -61,6 +61,16 @@ public class FighterLayout : MonoBehaviour
         ChangePosOnRemore();
     }
 
+    /// <summary>
+    /// Takes the row's new order, left to right, and snaps every fighter to its slot.
+    /// </summary>
+    public void Move(List<Fighter> fighters)
+    {
+        m_Items.Clear();
+        m_Items.AddRange(fighters);
+        ChangePos();
+    }
+
     private void ChangePos()
     {
         for (int i = 0; i < m_Items.Count; i++)

@@ -90,6 +90,11 @@ public class GameAi
     #endregion
     void Act()
     {
+        if (m_TimeOverCoroutine != null)
+        {
+            TimeManager.Instance.StopCoroutine(m_TimeOverCoroutine);
+            m_TimeOverCoroutine=null;
+        }
         // Steps run only after an ActAgain event for this player has set m_IsAct, and only while
         // the fight is playing.
         if (!m_IsAct || !FightManager.Instance.m_IsPlay)
@@ -98,11 +103,6 @@ public class GameAi
         }
 
         m_ActCounter++;
-        if (m_TimeOverCoroutine != null)
-        {
-            TimeManager.Instance.StopCoroutine(m_TimeOverCoroutine);
-            m_TimeOverCoroutine=null;
-        }
 
         // A turn has at most m_ActMaxCount steps. Once it is exceeded, the turn ends even if
         // actions remain.

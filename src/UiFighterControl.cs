@@ -303,12 +303,13 @@ public class UiFighterControl : UiBase {
     }
 
     /// <summary>
-    /// One place left or right on its field; PowerFighterBase ignores a place off the field.
+    /// One place left or right on screen; the field list holds the newest card first while the row
+    /// shows it last, so left is the next index. PowerFighterBase ignores a place off the field.
     /// </summary>
     private void ClickMove(int offset)
     {
         var data = new EventData { m_PlayerAct = E_PlayerAct.Move, m_Player = E_Player.My };
-        data.m_IntValue = m_Card.PlayerEntity.m_DicCard[E_CardPos.Field].IndexOf(m_Card) + offset;
+        data.m_IntValue = m_Card.PlayerEntity.m_DicCard[E_CardPos.Field].IndexOf(m_Card) - offset;
         data.Actor.Add(m_Card);
         QuickMsg.TriggerPlayerEvent(data);
         CloseControl();

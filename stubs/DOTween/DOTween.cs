@@ -11,7 +11,7 @@ namespace DG.Tweening
 
     public enum LoopType { Restart, Yoyo }
 
-    public enum Ease { Unset, Linear, OutQuad, InCirc, OutQuart }
+    public enum Ease { Linear, OutQuad, InCirc, OutQuart }
 
     public class Tweener
     {

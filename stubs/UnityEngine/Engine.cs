@@ -290,17 +290,19 @@ namespace UnityEngine
         public static string Screen()
         {
             var sb = new StringBuilder();
-            foreach (var root in CanvasRoots()) Print(root, 0, sb);
+            foreach (var root in CanvasRoots()) Print(root, 0, sb, Plain(root.name) == "WorldCanvas");
             var music = s_Components.OfType<AudioSource>().Where(a => a.isPlaying).Select(a => a.clip.name);
             sb.AppendLine("music: " + string.Join(", ", music));
             sb.AppendLine("clipboard: " + GUIUtility.systemCopyBuffer);
             return sb.ToString();
         }
 
-        static void Print(GameObject go, int depth, StringBuilder sb)
+        /// <summary>Objects of the world canvas (world space in the game) show their world x, so a row's order shows.</summary>
+        static void Print(GameObject go, int depth, StringBuilder sb, bool world)
         {
             if (!go.activeInHierarchy || Alpha(go) <= 0) return;
             sb.Append(' ', depth * 2).Append(Plain(go.name));
+            if (world) sb.Append(" x=").Append(go.transform.position.x.ToString("0.##"));
             foreach (var c in go.m_Components)
             {
                 if (c is UI.Text t && !string.IsNullOrEmpty(t.text)) sb.Append(" \"").Append(t.text.Replace("\n", "\\n")).Append('"');
@@ -310,7 +312,7 @@ namespace UnityEngine
                 if (c is UI.Slider s) sb.Append(" <").Append(s.value.ToString("0.##")).Append('>');
             }
             sb.AppendLine();
-            foreach (var child in go.transform.m_Children.ToList()) Print(child.gameObject, depth + 1, sb);
+            foreach (var child in go.transform.m_Children.ToList()) Print(child.gameObject, depth + 1, sb, world);
         }
     }
 }

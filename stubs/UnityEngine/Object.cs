@@ -59,7 +59,6 @@ namespace UnityEngine
         }
 
         public Transform transform => (Transform)m_Components[0];
-        public bool activeSelf => m_Active;
         public bool activeInHierarchy => m_Active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
         public void SetActive(bool value) => m_Active = value;
@@ -192,7 +191,6 @@ namespace UnityEngine
         }
 
         public Transform parent { get => m_Parent; set => SetParent(value); }
-        public int childCount => m_Children.Count;
 
         public void SetParent(Transform newParent) => SetParent(newParent, true);
 
@@ -204,8 +202,6 @@ namespace UnityEngine
             newParent?.m_Children.Add(this);
             if (worldPositionStays) position = world;
         }
-
-        public Transform GetChild(int index) => m_Children[index];
 
         /// <summary>A path of direct children, as Unity: "A/B/C".</summary>
         public Transform Find(string path)

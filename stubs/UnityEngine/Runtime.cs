@@ -23,7 +23,7 @@ namespace UnityEngine
         public static void Quit() => Engine.QuitRequested = true;
     }
 
-    public enum KeyCode { None, Escape = 27 }
+    public enum KeyCode { Escape = 27 }
 
     public static class Input
     {

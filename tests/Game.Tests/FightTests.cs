@@ -23,7 +23,7 @@ public class FightTests
         Regex.Matches(screen, "\\n {10}Card\\n(?: {12}.*\\n)*? {12}Name \"([^\"]*)\"").Select(m => m.Groups[1].Value).ToArray();
 
     static string[] MyFighters(string screen) =>
-        Regex.Match(screen, "New Game Object\\n(?:      Fighter.*\\n)*    New Game Object\\n((?:      Fighter.*\\n)*)").Groups[1].Value
+        Regex.Match(screen, "New Game Object.*\\n(?:      Fighter.*\\n)*    New Game Object.*\\n((?:      Fighter.*\\n)*)").Groups[1].Value
             .Split('\n', System.StringSplitOptions.RemoveEmptyEntries).Select(l => l.Trim()).ToArray();
 
     [Fact]
@@ -32,6 +32,7 @@ public class FightTests
         var s = PlayerRun.Screens(PlayerRun.Run(DeckSave(), "click BtnField; click BtnPlay; wait 1; screen; "
             + "drag CardBar/Card[1] BtnThrow; click CardBar/Card[2]; click BtnGoPool; wait 1; click BtnReady; wait 6; screen; "
             + "click CardBar/Card[0]; click CardBar/Card[2]; click BtnCall; wait 2; click CardBar/Card[0]; click BtnCall; wait 1; screen; "
+            + "click \"New Game Object[1]/Fighter[0]\"; click BtnRight; wait 1; screen; click \"New Game Object[1]/Fighter[0]\"; click BtnLeft; wait 1; screen; "
             + "click BtnOver; wait 15; screen; "
             + "click \"New Game Object[1]/Fighter[0]\"; screen; click BtnPower[1]; wait 3; screen", 7));
         // The opening hand, with ready still to press.
@@ -44,20 +45,23 @@ public class FightTests
         Assert.DoesNotContain("BtnReady", s[1]);
         Assert.Contains("BtnOver", s[1]);
         // Called: level 1 and level 0 come as fighters; level 2 is refused at field level 1.
-        Assert.Equal(new[] { "Fighter [card9]", "Fighter [card16]" }, MyFighters(s[2]));
+        Assert.Equal(new[] { "Fighter x=-0.75 [card9]", "Fighter x=0.75 [card16]" }, MyFighters(s[2]));
         Assert.Equal(2, Regex.Matches(s[2], "FighterTag \"召唤\"").Count);
         Assert.Contains("Msg \"需要支配力大于总强度，请舍弃一些斗牌\"", s[2]);
         Assert.Equal(new[] { "服务器" }, Hand(s[2]));
+        // A called fighter moves for free: right past the other, then back left.
+        Assert.Equal(new[] { "Fighter x=0.75 [card9]", "Fighter x=-0.75 [card16]" }, MyFighters(s[3]));
+        Assert.Equal(MyFighters(s[2]), MyFighters(s[4]));
         // The AI's turn: it calls its own fighters; the player's fighters act on the next turn.
-        Assert.Matches("New Game Object\\n      Fighter \\[", s[3]);
-        Assert.Equal(2, Regex.Matches(s[3], "FighterTag \"行动\"").Count);
+        Assert.Matches("New Game Object x=0\\n      Fighter x=", s[5]);
+        Assert.Equal(2, Regex.Matches(s[5], "FighterTag \"行动\"").Count);
         // Fighter controls: powers, defend, leave, move, and targets for the attack.
         foreach (var control in new[] { "BtnPower \"预约\"", "BtnPower \"蚊子腿\"", "BtnDefend", "BtnDie", "BtnLeft", "BtnRight", "SelectTarget" })
-            Assert.Contains(control, s[4]);
-        Assert.Contains("PublicMsg \"点击<b>进攻</b>目标\"", s[4]);
+            Assert.Contains(control, s[6]);
+        Assert.Contains("PublicMsg \"点击<b>进攻</b>目标\"", s[6]);
         // 蚊子腿: the dead card goes to the enemy deck.
-        Assert.Contains("PoolNum \"8\"", s[5].Substring(0, s[5].IndexOf("PublicMsg")));
-        Assert.DoesNotContain("BtnDefend", s[5]);
+        Assert.Contains("PoolNum \"8\"", s[7].Substring(0, s[7].IndexOf("PublicMsg")));
+        Assert.DoesNotContain("BtnDefend", s[7]);
     }
 
     /// <summary>Every round: call what can come, attack with each fighter, end the turn.</summary>
@@ -99,9 +103,11 @@ public class FightTests
     public void ALossShowsItsTextAndPaysNothing()
     {
         var save = PlayerRun.NewSave();
-        var s = PlayerRun.Screens(PlayerRun.Run(save, Rounds(30, false)));
+        var s = PlayerRun.Screens(PlayerRun.Run(save, Rounds(4, false).Replace("click BtnPlay", "click LevelItem[2]/Select; click BtnPlay"), 23));
         Assert.Matches("      Lose\\n        Info \"(大势已去|天下大乱|死而后已)\"", s[0]);
         Assert.Contains("music: Lose", s[0]);
+        // Lost in the AI's turn: its step watchdog is stopped too, so no error box comes later.
+        Assert.DoesNotContain("猪猪异常", s[0]);
         var data = File.ReadAllText(Path.Combine(save, "Save", "PlayerData"));
         Assert.Contains("\"money\": 300", data);
         Assert.Contains("\"winCount\": 0", data);
