@@ -539,7 +539,7 @@ public class GameAi
         {
             if (act.TagHave(E_FighterStatus.Active) || act.TagHave(E_FighterStatus.Defender))
             {
-                if (maxCard == null || maxCard.Atk > act.Atk)
+                if (maxCard == null || maxCard.Atk < act.Atk)
                 {
                     maxCard = act;
                 }

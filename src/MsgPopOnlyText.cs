@@ -56,7 +56,7 @@ public class MsgPopOnlyText : BaseMsgPop
             case E_MsgShowMode.RightToLeft:
                 // Starts half the canvas width plus half the toast width to the right, just off
                 // screen, then slides to pos.
-                msg.transform.position += new Vector3((MyCore.UnitySingleton<MyCore.UiManager>.Instance.CanvasRect.rect.width + msg.RectTrans.rect.width) / 2, 0);
+                msg.transform.localPosition += new Vector3((MyCore.UnitySingleton<MyCore.UiManager>.Instance.CanvasRect.rect.width + msg.RectTrans.rect.width) / 2, 0);
                 msg.SetDoLocalMove( pos, aniTime);
                 msg.m_CloseAniAct += () =>
                 {
@@ -75,9 +75,9 @@ public class MsgPopOnlyText : BaseMsgPop
     }
     public static MsgPopOnlyText Set(string content, Transform parent, Vector2 offset, float time = 3f, float aniTime = 0.3f, E_MsgShowMode showMode = E_MsgShowMode.Null)
     {
-        // Built at the origin of the text layer, then moved under the parent and placed at the
-        // offset.
-        var script = Set(content, Vector2.zero, time, aniTime, showMode);
+        // Built at the offset on the text layer, then moved under the parent and placed at the
+        // offset, where a slide-in also ends.
+        var script = Set(content, offset, time, aniTime, showMode);
 
         script.transform.SetParent(parent);
         script.transform.localPosition = offset;

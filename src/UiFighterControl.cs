@@ -317,7 +317,7 @@ public class UiFighterControl : UiBase {
 
     private void FighterAct(E_PlayerAct act)
     {
-        QuickMsg.TriggerPlayerEvent(E_Player.My, act, m_Fighter.CardEntity);
+        QuickMsg.TriggerPlayerEvent(E_Player.My, act, m_Card);
     }
 
     #endregion

@@ -106,7 +106,7 @@ public class UiFighterStatus : UiBase
         str = data.m_Text;
         if (!data.m_BoolValue)
         {
-            str = $"<i><s>{str}</i></s>";
+            str = $"<i><s>{str}</s></i>";
         }
 
         foreach (var item in list)
@@ -133,12 +133,11 @@ public class UiFighterStatus : UiBase
     {
         foreach (var item in m_DicGroup)
         {
-            // Stops the whole loop at the first group with no fighter, so the groups after it are
-            // not repositioned this time.
+            // A group whose fighter is already gone is skipped; the groups after it still move.
             var fighter = UnitySingleton<FightManager>.Instance.GetFighter(item.Key);
             if (fighter == null)
             {
-                return;
+                continue;
             }
             SetUiPos(fighter, item.Value);
         }
@@ -227,9 +226,9 @@ public class UiFighterStatus : UiBase
             return;
         }
 
-        // A status with no title gets no tag.
+        // A status with no title gets no tag, and one already shown on this fighter no second tag.
         string str = Singleton<CardDataModel>.Instance.GetTagTitel(tag);
-        if (string.IsNullOrEmpty(str))
+        if (string.IsNullOrEmpty(str) || m_DicItemEntity[ex].m_DicTag.ContainsKey(tag))
         {
             return;
         }
@@ -238,7 +237,6 @@ public class UiFighterStatus : UiBase
         tagEx.ChangeText(str);
         tagEx.transform.SetParent(ex.GetChild(Data.FighterTagGroup).transform);
 
-        // Dictionary.Add throws if this status already has a tag on this fighter.
         m_DicItemEntity[ex].m_DicTag.Add(tag, tagEx);
     }
 

@@ -53,7 +53,7 @@ public class WorldFighterInfo : UguiExtend
         }
     }
     /// <summary>
-    /// Stops at the first card with no fighter, leaving later panels unmoved.
+    /// Skips a card with no fighter; the later panels still move.
     /// </summary>
     private void FighterPosChange()
     {
@@ -62,7 +62,7 @@ public class WorldFighterInfo : UguiExtend
             var fighter = FightManager.Instance.GetFighter(item.Key);
             if (fighter == null)
             {
-                return;
+                continue;
             }
             SetUiPosScale(fighter, item.Value);
         }

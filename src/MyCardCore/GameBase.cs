@@ -15,21 +15,21 @@ namespace MyCardCore
         public E_Player m_Player;
 
         /// <summary>
-        /// Forwards to every power; an exception thrown by any power is swallowed and stops
-        /// delivery to the remaining ones.
+        /// Forwards to every power, over a copy because a handler may reset the card's powers; an
+        /// exception thrown by one power is logged and the remaining ones still get the event.
         /// </summary>
         public virtual void SendEvent(EventData data)
         {
-            try
+            foreach (Power power in new List<Power>(m_DicPower.Values))
             {
-                foreach (Power power in m_DicPower.Values)
+                try
                 {
                     power.SendEvent(data);
                 }
-
-            }
-            catch (Exception)
-            {
+                catch (Exception e)
+                {
+                    CoreTool.LogError(e);
+                }
             }
 
         }

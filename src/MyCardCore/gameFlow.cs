@@ -147,6 +147,7 @@ namespace MyCardCore {
         public void Clear() {
             m_ListEventData.Clear();
             m_PauseCount = 0;
+            m_IsProcess = false;
         }
         public void Next() {
             // Nothing runs while any pause is held, so a view animation can hold the queue until

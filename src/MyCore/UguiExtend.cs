@@ -316,6 +316,20 @@ namespace MyCore
             m_TweenerSlider.SetAutoKill(false);
         }
         /// <summary>
+        /// The fade and slider tweens are not auto-killed, so they are killed with the panel.
+        /// </summary>
+        protected void OnDestroy()
+        {
+            if (m_TweenerAlpha != null)
+            {
+                m_TweenerAlpha.Kill();
+            }
+            if (m_TweenerSlider != null)
+            {
+                m_TweenerSlider.Kill();
+            }
+        }
+        /// <summary>
         /// 当Alpha动画开始播放时重设Alpha
         /// </summary>
         void ResetAlpha()

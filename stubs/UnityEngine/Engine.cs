@@ -52,7 +52,7 @@ namespace UnityEngine
 
         static bool Live(MonoBehaviour b) => !b.m_Destroyed && b.enabled && b.gameObject.activeInHierarchy;
 
-        /// <summary>One frame: Start, Update, coroutines, LateUpdate, then destruction.</summary>
+        /// <summary>One frame: Start, Update, coroutines, LateUpdate, then destruction (OnDestroy).</summary>
         public static void Frame()
         {
             FrameCount++;
@@ -116,7 +116,7 @@ namespace UnityEngine
             {
                 foreach (var child in go.transform.m_Children.ToList()) Remove(child.gameObject);
                 go.transform.SetParent(null, false);
-                foreach (var c in go.m_Components) { c.m_Destroyed = true; s_Components.Remove(c); }
+                foreach (var c in go.m_Components) { if (c is MonoBehaviour) Call(c, "OnDestroy"); c.m_Destroyed = true; s_Components.Remove(c); }
                 s_Objects.Remove(go);
             }
             else if (o is Component c) { s_Components.Remove(c); c.gameObject.m_Components.Remove(c); }

@@ -34,6 +34,7 @@ public class FightTests
             + "click CardBar/Card[0]; click CardBar/Card[2]; click BtnCall; wait 2; click CardBar/Card[0]; click BtnCall; wait 1; screen; "
             + "click \"New Game Object[1]/Fighter[0]\"; click BtnRight; wait 1; screen; click \"New Game Object[1]/Fighter[0]\"; click BtnLeft; wait 1; screen; "
             + "click BtnOver; wait 15; screen; "
+            + "click \"New Game Object[1]/Fighter[1]\"; click \"New Game Object[0]/Fighter[0]\"; click BtnDefend; wait 2; "
             + "click \"New Game Object[1]/Fighter[0]\"; screen; click BtnPower[1]; wait 3; screen", 7));
         // The opening hand, with ready still to press.
         Assert.Equal(new[] { "预约页", "新手村", "服务器", "新手村" }, Hand(s[0]));
@@ -59,6 +60,8 @@ public class FightTests
         foreach (var control in new[] { "BtnPower \"预约\"", "BtnPower \"蚊子腿\"", "BtnDefend", "BtnDie", "BtnLeft", "BtnRight", "SelectTarget" })
             Assert.Contains(control, s[6]);
         Assert.Contains("PublicMsg \"点击<b>进攻</b>目标\"", s[6]);
+        // Defend, though an enemy was clicked while the popup was open, goes to the popup's fighter.
+        Assert.Contains("FighterTag \"防御\"", s[6]);
         // 蚊子腿: the dead card goes to the enemy deck.
         Assert.Contains("PoolNum \"8\"", s[7].Substring(0, s[7].IndexOf("PublicMsg")));
         Assert.DoesNotContain("BtnDefend", s[7]);
