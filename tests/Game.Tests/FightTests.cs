@@ -67,6 +67,19 @@ public class FightTests
         Assert.DoesNotContain("BtnDefend", s[7]);
     }
 
+    [Fact]
+    public void TheAiSendsItsStrongestFighterAtAFaceDownOne()
+    {
+        var s = PlayerRun.Screens(PlayerRun.Run(DeckSave(), "click BtnField; click BtnPlay; wait 1; click BtnReady; wait 6; "
+            + "click CardBar/Card[0]; click CardBar/Card[1]; click CardBar/Card[2]; click BtnCall; wait 1; "
+            + "drag CardBar/Card[0] BtnThrow; wait 1; click BtnGet; click BtnCallEx; wait 1; screen; "
+            + "click BtnOver; wait 15; click BtnOver; wait 15; screen", 3));
+        Assert.Contains("FighterTag \"虚空\"", s[0]);
+        // Its 萌新 (Atk 2, not a 新手村 of Atk 1) hits the face-down fighter, which only turns up
+        // and strikes nothing back, so that 萌新 still stands after the AI's turn.
+        Assert.Matches("New Game Object x=0\\n      Fighter x=-2 \\[card16\\]", s[1]);
+    }
+
     /// <summary>Every round: call what can come, attack with each fighter, end the turn.</summary>
     static string Rounds(int count, bool fight)
     {
