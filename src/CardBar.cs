@@ -67,10 +67,10 @@ public class CardBar : UguiExtend {
         m_SelectCard = new List<UguiCard>();
         m_Target = new List<CardEntity>();
         m_CardBar = GetChild("CardBar");
-        m_CardBar.MyHorLayout.SetLayout(m_cardPrefeb, 10, 1.1f, 0.5f, 1.1f);
-        m_CardBar.MyHorLayout.SetDoTween(0.5f);
+        m_CardBar.MyHorLayout.SetLayout(m_cardPrefeb, GameDefine.Panel.CardBar.CardGapOffset, GameDefine.Panel.CardBar.AdaptiveGapForce, GameDefine.Panel.CardBar.AdaptiveWidthForce, GameDefine.Panel.CardBar.AdaptiveHeightForce);
+        m_CardBar.MyHorLayout.SetDoTween(GameDefine.Panel.CardBar.MoveTime);
         m_SelectBar = GetChild("SelectBar");
-        m_SelectBar.MyHorLayout.SetDoTween(0.5f);
+        m_SelectBar.MyHorLayout.SetDoTween(GameDefine.Panel.CardBar.MoveTime);
         // The drag bar starts hidden.
         m_SelectBar.SetActive(false, false);
 

@@ -64,7 +64,7 @@ public class Fighter : UguiExtend
         transform.localScale = Vector3.zero;
         // Scales from zero to one over half a second; the OnComplete below is attached to this
         // tween.
-        SetDoScale(1, 0.5f);
+        SetDoScale(1, m_AniTime);
         TweenerScale.OnComplete(delegate () { EventDispatcher.TriggerEvent(E_Message.GameMessageNext); });
         EventDispatcher.TriggerEvent(E_Message.FighterInfoAdd, m_cardEntity);
         // Applies concealment at summon time, since a card can enter the field already hidden.

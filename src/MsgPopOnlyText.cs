@@ -11,7 +11,7 @@ public class MsgPopOnlyText : BaseMsgPop
         base.ResetState();
         // Pooled toasts may have had their size or colour changed by callers, so each use starts
         // from 50 and white.
-        TextMPU.fontSize = 50;
+        TextMPU.fontSize = Data.DefaultSize;
         TextMPU.color    = Color.white;
     }
 
@@ -19,7 +19,7 @@ public class MsgPopOnlyText : BaseMsgPop
     {
         var msg = MyCore.UnitySingleton<MsgPopManager>.Instance.NewMsg<MsgPopOnlyText>();
         if (msg == null) {
-            msg = BaseMsgPop.New<MsgPopOnlyText>(m_PrefabPath, MyCore.E_UiLayer.MsgPopText);
+            msg = BaseMsgPop.New<MsgPopOnlyText>(m_PrefabPath, m_UiLayer);
         }
 
         //重置状态
@@ -30,7 +30,7 @@ public class MsgPopOnlyText : BaseMsgPop
         msg.ChangeText(content);
         // Reparented to the text layer because the overload taking a parent moves a reused toast
         // elsewhere.
-        msg.transform.SetParent(MyCore.UnitySingleton<MyCore.UiManager>.Instance.GetLayerTransform(MyCore.E_UiLayer.MsgPopText));
+        msg.transform.SetParent(MyCore.UnitySingleton<MyCore.UiManager>.Instance.GetLayerTransform(m_UiLayer));
         msg.transform.localPosition = pos;
         msg.NormalAlpha = 1;
         msg.transform.localScale = Vector3.one;
