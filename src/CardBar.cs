@@ -211,8 +211,7 @@ public class CardBar : UguiExtend {
     /// </summary>
     void JudgeUseControll()
     {
-        bool flag = m_SelectCard.Count > 0;
-        EventDispatcher.TriggerEvent(E_Message.EnableHaveControl, flag);
+        EventDispatcher.TriggerEvent(E_Message.EnableHaveControl, m_SelectCard.Count > 0);
     }
 
     private void ExecuteCardAdd(EventData data)

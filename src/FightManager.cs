@@ -176,7 +176,6 @@ public class FightManager : UnitySingleton<FightManager>
         UiManager.Instance.HideUi(E_UiId.UiSelectTarget);
         UiManager.Instance.ShowUi(E_UiId.UIWinner);
         EventDispatcher.TriggerEvent(E_Message.LevelData, levelData);
-        var fightMode = new Dictionary<E_Player, PlayerInitData>();
         Dictionary<E_Power, string> powerData = new Dictionary<E_Power, string>();
         Dictionary<E_Power, string> aiPowerData = new Dictionary<E_Power, string>();
         List<CardData> myCard = GroupConvert(myGroup);

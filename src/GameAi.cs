@@ -196,7 +196,7 @@ public class GameAi
             CardEntity loseCard = null;
             foreach (var card in lisHand)
             {
-                int sum = (MyInfoValue[E_PlayerValue.FieldLevelSum] + card.Level);
+                int sum = MyInfoValue[E_PlayerValue.FieldLevelSum] + card.Level;
                 if (sum == MyInfoValue[E_PlayerValue.LoseCount])
                 {
                     loseCard = card;

@@ -47,14 +47,12 @@ public class GroupList : UguiExtend
             info.ChangeText("Name", data.Name);
             info.ChangeText("Atk", data.Atk.ToString());
             info.ChangeText("Life", $"{data.Alive}/{data.Life}");
-            var power = data.PowerTitel;
-            info.ChangeText("Power", power);
+            info.ChangeText("Power", data.PowerTitel);
             info.GetChild("Have/Select").NormalAlpha = 0;
             info.GetChild("Have/Select").MyButton.OnClick.AddListener(ClickSelect);
             info.GetChild("Have/Sub").MyButton.OnClick.AddListener(ClickSub);
             info.GetChild("Have/Add").MyButton.OnClick.AddListener(ClickAdd);
-            StringBuilder stringBuilder = new StringBuilder();
-            m_HaveStrB.Add(id, stringBuilder);
+            m_HaveStrB.Add(id, new StringBuilder());
         }
     }
 

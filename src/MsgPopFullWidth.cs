@@ -12,7 +12,7 @@ public class MsgPopFullWidth : BaseMsgPop
         base.OnAwake();
         // Sizes the window to follow the content height, between the given bounds, so short
         // messages shrink and long ones stop growing and scroll.
-        GetChild("Content").MyRectFitterGroup.SetTarget((RectTransform)GetChild("Window"), MyCore.E_FitterType.Height, new Vector2(0, 300), new Vector2(0, -100));
+        GetChild("Content").MyRectFitterGroup.SetTarget(GetChild("Window"), MyCore.E_FitterType.Height, new Vector2(0, 300), new Vector2(0, -100));
         // The text prefab is static and loaded once, shared by every pooled instance of this
         // dialog.
         if (m_FullTextPrefab == null) {

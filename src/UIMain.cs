@@ -148,7 +148,7 @@ public class UIMain : UiBase
         }
         else
         {
-            s = $"每日只能领取一次，请明天再来。";
+            s = "每日只能领取一次，请明天再来。";
         }
 
         MsgPopFixedWidth.Set(E_MsgPopBtnType.Ok, s);

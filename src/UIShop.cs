@@ -62,7 +62,7 @@ public class UIShop : UiBase
     {
         // The shown total is (count + 1) / 4 rounded, for example 9 items gives (10 / 4 + 0.5)
         // cast to 3.
-        ChangeText("PageNum", m_pageIndex.ToString() + "/" + ((int)(((float)(Singleton<ShopModel>.Instance.m_ListId.Count+1)) / m_aPageNum + 0.5f)).ToString());
+        ChangeText("PageNum", m_pageIndex.ToString() + "/" + ((int)((float)(Singleton<ShopModel>.Instance.m_ListId.Count + 1) / m_aPageNum + 0.5f)).ToString());
         for (int i = 0; i < m_aPageNum; i++) {
             // An index past the end of the list throws, and the catch hides that slot, so empty
             // slots on the last page are hidden here.

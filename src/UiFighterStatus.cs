@@ -179,7 +179,6 @@ public class UiFighterStatus : UiBase
 
     void SetUiPos(Fighter fighter, UguiExtend ex)
     {
-        var card = fighter.CardEntity;
         var pos = fighter.transform.position;
         // Keeps the fighter's x and z but uses the tag height for that player's side, so every
         // group on a side sits in one row.

@@ -69,8 +69,7 @@ public class WorldFighterInfo : UguiExtend
     }
     private void FighterInfoAdd(CardEntity card)
     {
-        UguiExtend ex;
-        UiAdd(card, out ex);
+        UiAdd(card, out _);
     }
     private void FightReset()
     {

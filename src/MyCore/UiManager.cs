@@ -140,7 +140,6 @@ namespace MyCore
             }
             uiGo.transform.SetParent(m_DicLayer[uiBase.Layer]);
             m_DicAllUi.Add(uiId, uiBase);
-            RectTransform trans = uiGo.GetComponent<RectTransform>();
 
             return uiBase;
         }
