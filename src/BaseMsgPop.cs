@@ -27,9 +27,9 @@ public class BaseMsgPop : UguiExtend
         GameObject go = CoreTool.Load<GameObject>(prefabPath);
         var parent = UnitySingleton<UiManager>.Instance.GetLayerTransform(layer);
         // Every new instance is registered with the manager as it is created.
-        T weight = GameObject.Instantiate(go, parent).AddComponent<T>();
-        UnitySingleton<MsgPopManager>.Instance.MsgOnPop(weight);
-        return weight;
+        T msg = GameObject.Instantiate(go, parent).AddComponent<T>();
+        UnitySingleton<MsgPopManager>.Instance.MsgOnPop(msg);
+        return msg;
     }
     public void Close()
     {

@@ -323,15 +323,15 @@ public class GameAi
         // LoseCount. The lowest-level card goes, ties keeping the earliest.
         if (MyInfoValue[E_PlayerValue.HandNum] >= 5 && MyInfoValue[E_PlayerValue.Level] + 5 <= MyInfoValue[E_PlayerValue.LoseCount])
         {
-            CardEntity maxCard = null;
+            CardEntity minCard = null;
             foreach (var handCard in m_MyDicCard[E_CardPos.Hand])
             {
-                if (maxCard == null || maxCard.Level > handCard.Level)
+                if (minCard == null || minCard.Level > handCard.Level)
                 {
-                    maxCard = handCard;
+                    minCard = handCard;
                 }
             }
-            QuickMsg.TriggerPlayerEvent(E_PlayerAct.Throw, maxCard);
+            QuickMsg.TriggerPlayerEvent(E_PlayerAct.Throw, minCard);
             return true;
         }
         return false;
@@ -377,14 +377,14 @@ public class GameAi
     }
     bool UsePower()
     {
-        foreach (var fiery in m_MyDicCard[E_CardPos.Field])
+        foreach (var fighter in m_MyDicCard[E_CardPos.Field])
         {
-            if (fiery.m_Data.ListUsePower.Count > 0)
+            if (fighter.m_Data.ListUsePower.Count > 0)
             {
                 // Only Active or Defender fighters may use a power, and one is picked at random.
-                if (fiery.TagHave(E_FighterStatus.Active) || fiery.TagHave(E_FighterStatus.Defender))
+                if (fighter.TagHave(E_FighterStatus.Active) || fighter.TagHave(E_FighterStatus.Defender))
                 {
-                    string text = fiery.m_Data.ListUsePower[UnityEngine.Random.Range(0, fiery.m_Data.ListUsePower.Count)];
+                    string text = fighter.m_Data.ListUsePower[UnityEngine.Random.Range(0, fighter.m_Data.ListUsePower.Count)];
                     var powerData = Singleton<CardDataModel>.Instance.GetPowerData(text);
                     var target = powerData.target;
                     CardEntity targetCard = null;
@@ -425,10 +425,10 @@ public class GameAi
 
                     // FighterUnlock emits events, so it is kept last in each condition and only
                     // reached once the action is otherwise decided.
-                    if (act && FighterUnlock(fiery))
+                    if (act && FighterUnlock(fighter))
                     {
                         EventData data = new EventData() { m_PlayerAct = E_PlayerAct.UsePower, m_Text = text };
-                        data.Actor.Add(fiery);
+                        data.Actor.Add(fighter);
                         if (targetCard != null)
                         {
                             data.Target.Add(targetCard);
@@ -481,10 +481,10 @@ public class GameAi
 
         // Damage a direct attack would deal, namely our best Atk minus the enemy player's Atk.
         // Zero or less skips the direct attack.
-        int enemy_attacker = maxCard.Atk - EnemyInfoValue[E_PlayerValue.Atk];
-        int enemy_deffencer = m_EnemyDicCard[E_CardPos.Group].Count + m_EnemyDicCard[E_CardPos.Hand].Count;
+        int damage = maxCard.Atk - EnemyInfoValue[E_PlayerValue.Atk];
+        int enemyCardCount = m_EnemyDicCard[E_CardPos.Group].Count + m_EnemyDicCard[E_CardPos.Hand].Count;
 
-        if (enemy_attacker > 0 && enemy_deffencer > 0)
+        if (damage > 0 && enemyCardCount > 0)
         {
             // Any one of three conditions sends maxCard straight at the opposing player, with new
             // CardEntity(m_InvertPlayer) as the target. First: enemy Level plus the damage reaches
@@ -492,10 +492,10 @@ public class GameAi
             // damage. Second: maxCard outlives the enemy's Atk. Third: we hold more fighters and
             // are not one level from LoseCount. Example: Atk 7 against enemy Atk 3 deals 4, and
             // Level 5 + 4 > LoseCount 8.
-            bool lose = (enemy_attacker + EnemyInfoValue[E_PlayerValue.Level] > EnemyInfoValue[E_PlayerValue.LoseCount] && !(enemy_deffencer < enemy_attacker)) ||
+            bool attackPlayer = (damage + EnemyInfoValue[E_PlayerValue.Level] > EnemyInfoValue[E_PlayerValue.LoseCount] && !(enemyCardCount < damage)) ||
                          maxCard.Alive > EnemyInfoValue[E_PlayerValue.Atk] ||
                          (m_MyDicCard[E_CardPos.Field].Count > m_EnemyDicCard[E_CardPos.Field].Count && !(MyInfoValue[E_PlayerValue.Level] + 1 > MyInfoValue[E_PlayerValue.LoseCount]));
-            if (lose)
+            if (attackPlayer)
             {
                 if (FighterUnlock(maxCard))
                 {
@@ -628,15 +628,15 @@ public class GameAi
             return false;
         }
 
-        CardEntity handMax = null;
+        CardEntity handMin = null;
         foreach (var card in m_MyDicCard[E_CardPos.Hand])
         {
-            if (handMax == null || handMax.Level > card.Level)
+            if (handMin == null || handMin.Level > card.Level)
             {
-                handMax = card;
+                handMin = card;
             }
         }
-        if (handMax == null)
+        if (handMin == null)
         {
             return false;
         }
@@ -654,7 +654,7 @@ public class GameAi
         }
 
         // A ready fighter retreats only if its level is below the lowest-level card in hand.
-        if (minCard != null && minCard.m_Data.Level < handMax.Level && FighterUnlock(minCard))
+        if (minCard != null && minCard.m_Data.Level < handMin.Level && FighterUnlock(minCard))
         {
             QuickMsg.TriggerPlayerEvent(E_PlayerAct.QuitField, minCard);
             return true;

@@ -55,8 +55,8 @@ public class HoldCardModel : Singleton<HoldCardModel>
 
 	public void Add(int id, int num)
 	{
-		m_DicCardNum.TryGetValue(id, out int nn);
-		m_DicCardNum[id] = nn + num;
+		m_DicCardNum.TryGetValue(id, out int count);
+		m_DicCardNum[id] = count + num;
 		// A negative num lowers the count, e.g. 2 plus -3 gives -1 and removes the card.
 		if (m_DicCardNum[id] <= 0)
 		{
@@ -67,8 +67,8 @@ public class HoldCardModel : Singleton<HoldCardModel>
 
 	public int GetNum(int id)
 	{
-		m_DicCardNum.TryGetValue(id, out int nn);
-		return nn;
+		m_DicCardNum.TryGetValue(id, out int count);
+		return count;
 	}
 
 	private void Save()

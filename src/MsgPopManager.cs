@@ -80,10 +80,10 @@ public class MsgPopManager : UnitySingleton<MsgPopManager>
         {
             // Returns null when the type has no stored stack or the stack is empty, since Pop and
             // the missing key both throw into the catch.
-            var b = m_DicMsgOnStore[typeof(T)].Pop();
-            MsgOnPop(b);
-            b.SetActive(true);
-            return (T)b;
+            var msg = m_DicMsgOnStore[typeof(T)].Pop();
+            MsgOnPop(msg);
+            msg.SetActive(true);
+            return (T)msg;
         }
         catch { }
         return null;

@@ -17,9 +17,9 @@ public class ShopModel : Singleton<ShopModel>
 
 	public int GetMoney(int id)
 	{
-        ItemData j = null;
-        m_ShopData.TryGetValue(id, out j);
-		if(j!=null) { return j.money; }
+        ItemData item = null;
+        m_ShopData.TryGetValue(id, out item);
+		if(item!=null) { return item.money; }
 		// An unknown id costs int.MaxValue, so it can never be afforded.
 		return int.MaxValue;
 	}

@@ -102,13 +102,13 @@ public class LevelSelect : UguiExtend
         m_LevelRoot = transform.Find(Data.LevelRoot);
         foreach (var level in Singleton<TestLevelModel>.Instance.All)
         {
-            var go = Instantiate<GameObject>(prefab, m_LevelRoot).AddComponent<UguiExtend>();
+            var item = Instantiate<GameObject>(prefab, m_LevelRoot).AddComponent<UguiExtend>();
             
-            m_LevelItem.Add(go);
-            go.ChangeText("Name", level.name);
+            m_LevelItem.Add(item);
+            item.ChangeText("Name", level.name);
             // Each item's highlight starts hidden; SelectLevel moves the single visible one.
-            go.GetChild("Select").NormalAlpha = 0;
-            go.GetChild("Select").MyButton.OnClick.AddListener(ClickSelect);
+            item.GetChild("Select").NormalAlpha = 0;
+            item.GetChild("Select").MyButton.OnClick.AddListener(ClickSelect);
 
         }
     }

@@ -53,22 +53,22 @@ public class UIWinner : UiBase
         if (!UnitySingleton<FightManager>.Instance.m_IsPlay)
             return;
         string info;
-        bool IsWin;
+        bool isWin;
         switch (data.m_GameEvent)
         {
             case E_GameEvent.FullWin:
                 info = data.m_Player == E_Player.My ? "君临天下" : "大势已去";
                 // FullWin means the named player won; OverLose and DeathLose name the loser, so
                 // the win goes to the other side.
-                IsWin = data.m_Player == E_Player.My;
+                isWin = data.m_Player == E_Player.My;
                 break;
             case E_GameEvent.OverLose:
                 info = data.m_Player == E_Player.My ? "天下大乱" : "乱世英雄";
-                IsWin = data.m_Player == E_Player.Enemy;
+                isWin = data.m_Player == E_Player.Enemy;
                 break;
             case E_GameEvent.DeathLose:
                 info = data.m_Player == E_Player.My ? "死而后已" : "克敌制胜";
-                IsWin = data.m_Player == E_Player.Enemy;
+                isWin = data.m_Player == E_Player.Enemy;
                 break;
             default:
                 return;
@@ -78,7 +78,7 @@ public class UIWinner : UiBase
         UIGaussianBlurLayer.Refresh();
 
         SetActive(true);
-        if (IsWin) {
+        if (isWin) {
             Singleton<PlayerModel>.Instance.WinCount++;
             RawImage.color = new Color(0.7f, 0.7f, 0.7f, 0.8f);
             // The count-up coroutine starts before Win() is called and reads m_Prize at this

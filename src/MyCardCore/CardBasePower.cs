@@ -113,8 +113,8 @@ namespace MyCardCore
                 List<CardEntity> cards = m_PlayerEntity.m_DicCard[E_CardPos.Group];
                 // An opening hand is at most m_DrawCard cards and fewer when the deck is smaller.
                 if (drawNum > cards.Count) drawNum = cards.Count;
-                List<CardEntity> DrawCards = m_PlayerEntity.m_DicCard[E_CardPos.Group].GetRange(0, drawNum);
-                SendChangePos(DrawCards, E_CardPos.Hand, E_Player.Null);
+                List<CardEntity> drawCards = m_PlayerEntity.m_DicCard[E_CardPos.Group].GetRange(0, drawNum);
+                SendChangePos(drawCards, E_CardPos.Hand, E_Player.Null);
             }
         }
         private void Act(EventData data)
@@ -200,13 +200,13 @@ namespace MyCardCore
                     // the fifth slot is filled.
                     if (m_PlayerEntity.m_DicCard[E_CardPos.Field].Count >= 5)
                     {
-                        EventData data1 = new EventData()
+                        EventData tips = new EventData()
                         {
                             m_MsgPos = E_MsgPos.PlayerTips,
                             m_Player = m_Player,
                             m_Text = "场上已达到上限，无法召唤",
                         };
-                        SendEventOnlyView(data1);
+                        SendEventOnlyView(tips);
                         return;
                     }
                     if (m_PlayerEntity.m_DicCard[E_CardPos.Hand].Contains(card))
@@ -226,13 +226,13 @@ namespace MyCardCore
                 }
                 if (isNoDeath)
                 {
-                    EventData data1 = new EventData()
+                    EventData tips = new EventData()
                     {
                         m_MsgPos = E_MsgPos.PlayerTips,
                         m_Player = m_Player,
                         m_Text = "需要支配力大于总强度，请舍弃一些斗牌",
                     };
-                    SendEventOnlyView(data1);
+                    SendEventOnlyView(tips);
                 }
             }
         }
@@ -243,13 +243,13 @@ namespace MyCardCore
                 ///场上已达到最大上限，无法召唤。
                 if (m_PlayerEntity.m_DicCard[E_CardPos.Field].Count >= 5)
                 {
-                    EventData data1 = new EventData()
+                    EventData tips = new EventData()
                     {
                         m_MsgPos = E_MsgPos.PlayerTips,
                         m_Player = m_Player,
                         m_Text = "场上斗士已达到上限，无法虚空召唤",
                     };
-                    SendEventOnlyView(data1);
+                    SendEventOnlyView(tips);
                     return;
                 }
                 //场上已有拥有虚空的斗士时，无法虚空召唤
@@ -257,13 +257,13 @@ namespace MyCardCore
                 {
                     if (card.TagHave(E_FighterStatus.CallVirtual))
                     {
-                        EventData data1 = new EventData()
+                        EventData tips = new EventData()
                         {
                             m_MsgPos = E_MsgPos.PlayerTips,
                             m_Player = m_Player,
                             m_Text = "你已拥有“虚空”的斗士，无法虚空召唤",
                         };
-                        SendEventOnlyView(data1);
+                        SendEventOnlyView(tips);
                         return;
                     }
                 }
@@ -282,13 +282,13 @@ namespace MyCardCore
                 // Only the first actor is summoned; any extra ones only bring up the tip.
                 if (data.Actor.Count > 1)
                 {
-                    EventData data1 = new EventData()
+                    EventData tips = new EventData()
                     {
                         m_MsgPos = E_MsgPos.PlayerTips,
                         m_Player = m_Player,
                         m_Text = "你已拥有“虚空”的斗士，无法虚空召唤",
                     };
-                    SendEventOnlyView(data1);
+                    SendEventOnlyView(tips);
                 }
             }
         }

@@ -248,7 +248,7 @@ namespace MyCardCore {
             if(!data.JudgeStatusAdd(E_FighterStatus.Active, m_System.GetInversePlayer(m_Player)))
                 return;
             string name = m_NowPowerName;
-            bool success = false, flag = true;
+            bool success = false, known = true;
             if(data.Actor[0].TagHave(E_FighterStatus.CallVirtual))
                 return;
             switch(name) {
@@ -272,11 +272,11 @@ namespace MyCardCore {
                 success = RandomValue(0, 100)<75;
                 break;
             default:
-                flag = false;
+                known = false;
                 break;
             }
             // Unknown names are dropped before anything reaches the view.
-            if(!flag)
+            if(!known)
                 return;
             EventData newData = new EventData() { m_MsgPos=E_MsgPos.Target, m_Text=name, m_BoolValue=success };
             newData.Actor.Add(m_Card);

@@ -22,29 +22,29 @@ namespace MyCore
         public static void TriggerPlayerEvent(E_Player player, E_PlayerAct act, params CardEntity[] card)
         {
             // Each call builds a new event so listeners never share actor lists.
-            EventData real = new EventData() { m_PlayerAct = act, m_Player = player };
+            EventData data = new EventData() { m_PlayerAct = act, m_Player = player };
             // With no cards given the actor list stays empty.
-            real.Actor.AddRange(card);
-            EventDispatcher.TriggerEvent(E_Message.PlayerEvent, real);
+            data.Actor.AddRange(card);
+            EventDispatcher.TriggerEvent(E_Message.PlayerEvent, data);
         }
 
         public static void TriggerPlayerEvent(E_Player player, E_PlayerAct act, IEnumerable<CardEntity> card)
         {
-            EventData real = new EventData() { m_PlayerAct = act, m_Player = player };
-            real.Actor.AddRange(card);
-            EventDispatcher.TriggerEvent(E_Message.PlayerEvent, real);
+            EventData data = new EventData() { m_PlayerAct = act, m_Player = player };
+            data.Actor.AddRange(card);
+            EventDispatcher.TriggerEvent(E_Message.PlayerEvent, data);
         }
 
         public static void TriggerPlayerEvent(E_PlayerAct act, CardEntity actor, CardEntity target = null)
         {
             // The player is taken from the actor card, so actor must not be null.
-            EventData real = new EventData() { m_PlayerAct = act, m_Player = actor.m_Player};
-            real.Actor.Add(actor);
+            EventData data = new EventData() { m_PlayerAct = act, m_Player = actor.m_Player};
+            data.Actor.Add(actor);
             // A null target leaves the target list empty.
             if (target != null) {
-                real.Target.Add(target);
+                data.Target.Add(target);
             }
-            EventDispatcher.TriggerEvent(E_Message.PlayerEvent, real);
+            EventDispatcher.TriggerEvent(E_Message.PlayerEvent, data);
         }
 
     }

@@ -103,9 +103,9 @@ namespace MyCore
             {
                 if (m_dicText == null)
                 {
-                    var m_txts = this.GetComponentsInChildren<UnityEngine.UI.Text>();
+                    var txts = this.GetComponentsInChildren<UnityEngine.UI.Text>();
                     m_dicText = new Dictionary<string, UnityEngine.UI.Text>();
-                    foreach (var item in m_txts)
+                    foreach (var item in txts)
                     {
                         m_dicText[item.gameObject.name] = item;
                     }
@@ -133,9 +133,9 @@ namespace MyCore
             {
                 if (m_dicImage == null)
                 {
-                    var m_imgs = this.GetComponentsInChildren<UnityEngine.UI.Image>();
+                    var imgs = this.GetComponentsInChildren<UnityEngine.UI.Image>();
                     m_dicImage = new Dictionary<string, UnityEngine.UI.Image>();
-                    foreach (var item in m_imgs)
+                    foreach (var item in imgs)
                     {
                         m_dicImage[item.gameObject.name] = item;
                     }
@@ -241,9 +241,9 @@ namespace MyCore
             {
                 if (m_DicTextMPU == null)
                 {
-                    var m_txts = this.GetComponentsInChildren<TextMeshProUGUI>();
+                    var txts = this.GetComponentsInChildren<TextMeshProUGUI>();
                     m_DicTextMPU = new Dictionary<string, TextMeshProUGUI>();
-                    foreach (var item in m_txts)
+                    foreach (var item in txts)
                     {
                         m_DicTextMPU[item.gameObject.name] = item;
                     }

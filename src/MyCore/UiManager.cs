@@ -55,8 +55,8 @@ namespace MyCore
         private void Awake()
         {
             m_CanvasPrefab = Resources.Load<GameObject>("Canvas");
-            GameObject tm_canvas = GameObject.Instantiate(m_CanvasPrefab);
-            m_Canvas = tm_canvas.GetComponent<Canvas>();
+            GameObject canvasGo = GameObject.Instantiate(m_CanvasPrefab);
+            m_Canvas = canvasGo.GetComponent<Canvas>();
             m_CanvasRect = m_Canvas.GetComponent<RectTransform>();
             // The canvas outlives scene loads, so screens and their state persist across scenes.
             GameObject.DontDestroyOnLoad(m_Canvas);
