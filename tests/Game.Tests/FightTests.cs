@@ -4,7 +4,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
 
-/// <summary>Jobs 11 (the fight) and 12 (its result), through the player as its own process.</summary>
+/// <summary>The fight and its result, through the player as its own process.</summary>
 public class FightTests
 {
     /// <summary>A save whose deck holds low cards: 新手村, 萌新, 预约页, 换皮页游, 服务器.</summary>

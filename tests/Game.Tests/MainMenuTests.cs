@@ -8,7 +8,7 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using Xunit;
 
-/// <summary>Jobs 2 to 10 from the main screen, through the player as its own process.</summary>
+/// <summary>The pages and awards of the main screen, through the player as its own process.</summary>
 public class MainMenuTests
 {
     static string[] Play(string commands, string save = null, IDictionary<string, string> env = null) =>

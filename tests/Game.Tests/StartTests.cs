@@ -1,7 +1,7 @@
 using System.IO;
 using Xunit;
 
-/// <summary>Job 1 (start) and job 13 (saves), through the player as its own process.</summary>
+/// <summary>The start and the saves, through the player as its own process.</summary>
 public class StartTests
 {
     [Fact]

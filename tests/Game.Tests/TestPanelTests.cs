@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 14: a TestPanel on an object logs its line when clicked.</summary>
+/// <summary>A TestPanel on an object logs its line when clicked.</summary>
 public class TestPanelTests
 {
     [Fact]
