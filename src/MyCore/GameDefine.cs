@@ -59,7 +59,7 @@ namespace MyCore
             /// </summary>
             public const string FixedDataPath = "Data/";
 
-            //AssertBundle Res
+            //AssetBundle Res
             //读取角色图标AssetBundle路径
             public const string CardIcons = "CardIcons";
 
