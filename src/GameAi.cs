@@ -506,11 +506,11 @@ public class GameAi
         }
         if (dic.Count > 0)
         {
-            CardEntity k = new List<CardEntity>(dic.Keys)[UnityEngine.Random.Range(0, dic.Count)];
-            List<CardEntity> list = dic[k];
-            if (FighterUnlock(k))
+            CardEntity fighter = new List<CardEntity>(dic.Keys)[UnityEngine.Random.Range(0, dic.Count)];
+            List<CardEntity> list = dic[fighter];
+            if (FighterUnlock(fighter))
             {
-                QuickMsg.TriggerPlayerEvent(E_PlayerAct.Attack, k, list[UnityEngine.Random.Range(0, list.Count)]);
+                QuickMsg.TriggerPlayerEvent(E_PlayerAct.Attack, fighter, list[UnityEngine.Random.Range(0, list.Count)]);
                 return true;
             }
         }
@@ -575,11 +575,11 @@ public class GameAi
             // pass. Otherwise a face-down fighter is attacked.
             if (virtList.Count == 0 || GameTool.GetRandomResult(33))
             {
-                CardEntity k = new List<CardEntity>(dic.Keys)[UnityEngine.Random.Range(0, dic.Count)];
-                List<CardEntity> list = dic[k];
-                if (FighterUnlock(k))
+                CardEntity fighter = new List<CardEntity>(dic.Keys)[UnityEngine.Random.Range(0, dic.Count)];
+                List<CardEntity> list = dic[fighter];
+                if (FighterUnlock(fighter))
                 {
-                    QuickMsg.TriggerPlayerEvent(E_PlayerAct.Attack, k, list[UnityEngine.Random.Range(0, list.Count)]);
+                    QuickMsg.TriggerPlayerEvent(E_PlayerAct.Attack, fighter, list[UnityEngine.Random.Range(0, list.Count)]);
                     return true;
                 }
             }
